@@ -62,6 +62,7 @@ namespace ZenvaVo
         public static void FillSite()
         {
             var web = new SPWeb();
+            ListPages.Clear();
             AddList(web, "/Lists/Tasks/AllItems.aspx", "Tasks", new Guid("00bfea71-de22-43b2-a848-c05709900100"), 2, "Write the plan", "Check the plan", "Ship");
             AddList(web, "/Lists/Calendar/calendar.aspx", "Calendar", ListPrintViewControl.CalendarTemplateFeatureId, 30, "Team meeting", "Release day")
                 .Forms[PAGETYPE.PAGE_DISPLAYFORM] = new SPForm { ServerRelativeUrl = "/Lists/Calendar/DispForm.aspx" };
