@@ -57,7 +57,8 @@ namespace ZenvaVo
 
         /// <summary>
         /// A custom list of three items whose view shows two, a calendar of two events, and a
-        /// document library with a file at the top and a folder holding another.
+        /// document library, whose view has its own scope, with a file at the top and a folder
+        /// holding another.
         /// </summary>
         public static void FillSite()
         {
@@ -68,6 +69,7 @@ namespace ZenvaVo
                 .Forms[PAGETYPE.PAGE_DISPLAYFORM] = new SPForm { ServerRelativeUrl = "/Lists/Calendar/DispForm.aspx" };
             var library = AddList(web, "/Shared Documents/Forms/AllItems.aspx", "Shared Documents", ListPrintViewControl.DocLibTemplateFeatureId, 30, "Budget.xlsx", "Reports");
             library.Items[1].Items.Add(new SPListItem { Title = "Report 2026.docx" });
+            library.Views.Values.First().ViewAttributes = "Scope=\"Default\"";
             SPContext.Current = new SPContext { Web = web };
         }
 

@@ -6,6 +6,7 @@ using Microsoft.SharePoint.WebControls;
 using Microsoft.SharePoint.WebPartPages;
 using System.Web.UI.WebControls;
 using System.Web;
+using System.Text.RegularExpressions;
 
 namespace ZenvaVo
 {
@@ -28,10 +29,10 @@ namespace ZenvaVo
 				// first page.
 				query.RowLimit = uint.MaxValue;
 
-				// Only Full adds RecursiveAll; Default and CurrentFolder keep the view's own
-				// scope.
+				// Only Full sets RecursiveAll in place of the view's own scope; Default and
+				// CurrentFolder keep it.
 				if (PrintType == PrintType.Full)
-					query.ViewAttributes += "Scope='RecursiveAll'";
+					query.ViewAttributes = Regex.Replace(query.ViewAttributes ?? "", @"\s*Scope=(['""])\w*\1", "") + " Scope='RecursiveAll'";
 
 				var html = list.RenderAsHtml(query);
 

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Web;
+using System.Xml.Linq;
 
 namespace Microsoft.SharePoint
 {
@@ -42,6 +43,7 @@ namespace Microsoft.SharePoint
     public class SPView
     {
         public uint RowLimit { get; set; }
+        public string ViewAttributes { get; set; }
     }
 
     /// <summary>
@@ -58,6 +60,7 @@ namespace Microsoft.SharePoint
         public SPQuery(SPView view)
         {
             RowLimit = view.RowLimit;
+            ViewAttributes = view.ViewAttributes;
         }
 
         public uint RowLimit { get; set; }
@@ -77,11 +80,12 @@ namespace Microsoft.SharePoint
 
         /// <summary>
         /// A table of the items' titles, at most RowLimit rows: the top level (a folder is one
-        /// row), or with Scope='RecursiveAll' every item in every folder.
+        /// row), or with Scope='RecursiveAll' every item in every folder. The view attributes
+        /// must be well-formed XML attributes.
         /// </summary>
         public string RenderAsHtml(SPQuery query)
         {
-            var recursive = (query.ViewAttributes ?? "").Contains("Scope='RecursiveAll'");
+            var recursive = (string) XElement.Parse("<View " + query.ViewAttributes + " />").Attribute("Scope") == "RecursiveAll";
             var html = new StringBuilder("<table>");
             foreach (var item in Rows(Items, recursive).Take((int) Math.Min(query.RowLimit, int.MaxValue)))
                 html.Append("<tr><td>").Append(HttpUtility.HtmlEncode(item.Title)).Append("</td></tr>");
