@@ -34,9 +34,7 @@ namespace ZenvaVo
 				if (PrintType == PrintType.Full)
 					query.ViewAttributes = Regex.Replace(query.ViewAttributes ?? "", @"\s*Scope=(['""])\w*\1", "") + " Scope='RecursiveAll'";
 
-				var html = list.RenderAsHtml(query);
-
-					writer.Write(html);
+				writer.Write(list.RenderAsHtml(query));
 			}
 			catch (Exception ex)
 			{
