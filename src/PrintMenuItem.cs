@@ -129,7 +129,7 @@ namespace ZenvaVo
             {
                 return null;
             }
-            if (c as ListViewWebPart != null)
+            if (c is ListViewWebPart)
             {
                 return c;
             }
