@@ -8,8 +8,9 @@ using Xunit;
 namespace ZenvaVo
 {
     /// <summary>
-    /// Each job through the example, which serves the list pages and the print page as SharePoint
-    /// does, over its site: Tasks (list 1), Calendar (list 2), Shared Documents (list 3).
+    /// Runs the menu and the print page through the example, which serves the list pages and the
+    /// print page as SharePoint does, over its site: Tasks (list 1), Calendar (list 2), Shared
+    /// Documents (list 3).
     /// </summary>
     public class PrintTests
     {
